@@ -433,3 +433,5 @@ public class BikeControlEx : MonoBehaviour
 
     private HitLocation _vehicleHitLocation = HitLocation.Back;
 }
+
+public enum HitLocation { Back, Left, Right }

@@ -53,3 +53,7 @@ public class GameStateManager
         }
     }
 }
+
+public enum GameState { Running, Finished }
+
+public enum ControllerType { GSensor, BUTTONS, GYROSCOPE }

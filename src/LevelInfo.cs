@@ -29,3 +29,11 @@ public class LevelInfo
 
     public SceneTime sceneTime { get; set; }
 }
+
+public enum LevelType { Sub, LimitTime, LimitSpeed, Overtake, Gold, Endless }
+
+public enum TrackType { OneWay, TwoWay }
+
+public enum SceneType { Coast, Random }
+
+public enum SceneTime { Noon, Dusk, Night }

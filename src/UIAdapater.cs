@@ -8,6 +8,7 @@ public class UIAdapater : MonoBehaviour
     // Use this for initialization
     void Start()
     {
+        Init();
     }
 
     /// <summary>

@@ -24,4 +24,9 @@ public class UISelectGarage : MonoBehaviour
 	void Update () {
 	
 	}
+
+    public void OnClick()
+    {
+        UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("Garage");
+    }
 }

@@ -70,3 +70,5 @@ public class Language
         return string.Empty;
     }
 }
+
+public enum LaunguageType { EN, CN }

@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// Plays Unity's part: loads Entry and runs frames at a fixed step, reading typed commands one a line.
+/// </summary>
+static class Program
+{
+    public const float STEP = 1 / 30f;
+
+    static int Main(string[] args)
+    {
+        string data = args.Length > 0 ? args[0] : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".motorbike");
+        Engine.Init(data);
+        Engine.Build(Scenes.Register);
+        SceneManager.LoadScene("Entry");
+        Engine.Frame(STEP);
+        string line;
+        while (!Engine.quit && (line = Console.ReadLine()) != null) {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) {
+                continue;
+            }
+            Console.WriteLine("> " + line);
+            try {
+                Command(line);
+            } catch (Exception e) {
+                Debug.LogError(e);
+            }
+        }
+        return 0;
+    }
+
+    static void Command(string line)
+    {
+        int space = line.IndexOf(' ');
+        string cmd = space < 0 ? line : line.Substring(0, space);
+        string arg = space < 0 ? string.Empty : line.Substring(space + 1).Trim();
+        switch (cmd) {
+            case "wait":
+                int frames = (int)Math.Round(float.Parse(arg, CultureInfo.InvariantCulture) / STEP);
+                for (int i = 0; i < frames && !Engine.quit; i++) {
+                    Engine.Frame(STEP);
+                }
+                break;
+            case "tap":
+                GameObject go = Find(arg);
+                if (go == null) {
+                    break;
+                }
+                if (go.GetComponent<Button>() != null) {
+                    go.GetComponent<Button>().Press();
+                } else if (go.GetComponent<Toggle>() != null) {
+                    go.GetComponent<Toggle>().Press();
+                } else {
+                    Console.WriteLine("not a button: " + arg);
+                }
+                break;
+            case "press":
+            case "release":
+                EventTrigger pedal = Find(arg) == null ? null : Find(arg).GetComponent<EventTrigger>();
+                if (pedal != null && pedal.isActiveAndEnabled) {
+                    pedal.Fire(cmd == "press" ? EventTriggerType.PointerDown : EventTriggerType.PointerUp);
+                }
+                break;
+            case "key":
+                Engine.Press((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
+                break;
+            case "tilt":
+                Engine.Tilt(float.Parse(arg, CultureInfo.InvariantCulture));
+                break;
+            case "screen":
+                Screen();
+                break;
+            default:
+                Console.WriteLine("commands: wait SECONDS, tap PATH, press PATH, release PATH, key NAME, tilt X, screen");
+                break;
+        }
+    }
+
+    static GameObject Find(string path)
+    {
+        GameObject go = GameObject.Find(path);
+        if (go == null || !go.activeInHierarchy) {
+            Console.WriteLine("no active object: " + path);
+            return null;
+        }
+        return go;
+    }
+
+    public static string PathOf(Transform t)
+    {
+        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+    }
+
+    /// <summary>
+    /// The renderer's stand-in: the active texts, then the vehicles and coins ahead of the main camera.
+    /// </summary>
+    static void Screen()
+    {
+        Console.WriteLine("== " + SceneManager.GetActiveScene().name + string.Format(CultureInfo.InvariantCulture, " t={0:0.0}s", Time.time));
+        foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>()) {
+            if (text.enabled && text.text.Length > 0) {
+                Console.WriteLine(PathOf(text.transform) + ": " + text.text);
+            }
+        }
+        foreach (Image img in UnityEngine.Object.FindObjectsOfType<Image>()) {
+            if (img.transform.root.name == "Global" && img.GetComponent<Button>() == null && img.sprite != null) {
+                Console.WriteLine(PathOf(img.transform) + ": [" + img.sprite.name + "]");
+            }
+        }
+        Camera cam = Camera.main;
+        if (cam == null) {
+            return;
+        }
+        var ahead = new List<(float, string)>();
+        foreach (VehicleObject v in UnityEngine.Object.FindObjectsOfType<VehicleObject>()) {
+            ahead.Add((v.posZ - cam.transform.position.z, "vehicle " + v.name + string.Format(CultureInfo.InvariantCulture, " x={0:0.0} speed={1:0}km/h", v.posX, v.speed * 3)));
+        }
+        foreach (CoinObject coin in UnityEngine.Object.FindObjectsOfType<CoinObject>()) {
+            ahead.Add((coin.transform.position.z - cam.transform.position.z, "coin" + string.Format(CultureInfo.InvariantCulture, " x={0:0.0}", coin.transform.position.x)));
+        }
+        ahead.Sort((a, b) => a.Item1.CompareTo(b.Item1));
+        foreach (var (dz, what) in ahead) {
+            if (dz > 0 && dz <= GlobalConfig.VIEW_RANGE) {
+                Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "ahead {0,6:0.0} m: ", dz) + what);
+            }
+        }
+    }
+}
