@@ -9,6 +9,7 @@ public class UIADButton : MonoBehaviour
     void Start()
     {
         button.interactable = AdManager.instance.curAd.HasVideo();
+        button.onClick.AddListener(() => UIManager.instance.freeGoldsWnd.Show(59, () => AdManager.instance.PlayVideo(AdManager.ADDMONEY_TYPE, null)));
     }
 
     // Update is called once per frame

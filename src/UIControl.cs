@@ -22,6 +22,10 @@ public class UIControl : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            UIManager.instance.exitWnd.Show(58, () => AdManager.instance.ShowInterstitial(AlneNorAd.PAGE_MAIN, AdManager.INTERSECT_CUSTOM_EXIT, null));
+        }
     }
 
     public void ClickStart()
@@ -32,6 +36,7 @@ public class UIControl : MonoBehaviour
 
     public void ClickBack()
     {
-
+        mainPanel.SetActive(false);
+        startLabel.SetActive(true);
     }
 }

@@ -54,14 +54,14 @@ public class UISetting : MonoBehaviour {
     {
         Debug.Log("touchtype:" + val.ToString());
         // Writes the setting on every toggle change, before the player confirms with OnSelect.
-        GameStateManager.controllerType = touch.isOn?ControllerType.BUTTONS:ControllerType.GYROSCOPE;
+        GameStateManager.controllerType = touch.isOn?ControllerType.BUTTONS:ControllerType.GSensor;
         operationPreview.sprite = operationPreviewSprites[(int)GameStateManager.controllerType];
         operationTxt.text = GameStateManager.controllerType == ControllerType.BUTTONS ? Language.instance.GetText(56) : Language.instance.GetText(55);
     }
 
     public void OnSelect()
     {
-        GameStateManager.controllerType = touch.isOn?ControllerType.BUTTONS:ControllerType.GYROSCOPE;
+        GameStateManager.controllerType = touch.isOn?ControllerType.BUTTONS:ControllerType.GSensor;
         mainPage.SetActive(true);
         oprationPage.SetActive(false);
         operationIcon.sprite = operationTypeSprites[(int)GameStateManager.controllerType];
