@@ -7,6 +7,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+
 /// <summary>
 /// Plays Unity's part: loads Entry and runs frames at a fixed step, reading typed commands one a line.
 /// </summary>
@@ -16,25 +18,37 @@ static class Program
 
     static int Main(string[] args)
     {
-        string data = args.Length > 0 ? args[0] : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".motorbike");
+        Start(args.Length > 0 ? args[0] : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".motorbike"));
+        string line;
+        while (!Engine.quit && (line = Console.ReadLine()) != null) {
+            Run(line);
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// A fresh engine whose progress lives in data, with Entry loaded.
+    /// </summary>
+    internal static void Start(string data)
+    {
         Engine.Init(data);
         Engine.Build(Scenes.Register);
         SceneManager.LoadScene("Entry");
         Engine.Frame(STEP);
-        string line;
-        while (!Engine.quit && (line = Console.ReadLine()) != null) {
-            line = line.Trim();
-            if (line.Length == 0 || line.StartsWith("#")) {
-                continue;
-            }
-            Console.WriteLine("> " + line);
-            try {
-                Command(line);
-            } catch (Exception e) {
-                Debug.LogError(e);
-            }
+    }
+
+    internal static void Run(string line)
+    {
+        line = line.Trim();
+        if (line.Length == 0 || line.StartsWith("#")) {
+            return;
         }
-        return 0;
+        Console.WriteLine("> " + line);
+        try {
+            Command(line);
+        } catch (Exception e) {
+            Debug.LogError(e);
+        }
     }
 
     static void Command(string line)
@@ -111,8 +125,8 @@ static class Program
             }
         }
         foreach (Image img in UnityEngine.Object.FindObjectsOfType<Image>()) {
-            if (img.transform.root.name == "Global" && img.GetComponent<Button>() == null && img.sprite != null) {
-                Console.WriteLine(PathOf(img.transform) + ": [" + img.sprite.name + "]");
+            if (img.enabled && img.sprite != null && (img.sprite.name != img.name || img.color != Color.white)) {
+                Console.WriteLine(PathOf(img.transform) + ": [" + img.sprite.name + "]" + (img.color == Color.green ? " green" : img.color != Color.white ? " " + img.color : ""));
             }
         }
         Camera cam = Camera.main;

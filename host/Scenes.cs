@@ -289,7 +289,7 @@ static partial class Scenes
         for (int i = 1; i <= GlobalConfig.MAX_LEVEL_COUNT_PET_PAGE; i++) {
             MultiImageButton node = Btn<MultiImageButton>("Level" + i, levels.transform, null);
             Txt("Text_Name", node.transform);
-            Img("Icon_Lock", node.transform);
+            Txt("Text", Img("Icon_Lock", node.transform).transform, "LOCKED");
             node.gameObject.AddComponent<LevelNode>();
         }
         foreach (int group in new[] { 1001, 1002 }) {
