@@ -173,6 +173,7 @@ public class HUD : MonoBehaviour
     /// </summary>
     public void GameOver(bool crash)
     {
+        windGO.SetActive(false);
         if (crash && PlayerData.instance.reviveCount < GlobalConfig.PLAY_VIDEO_REVIVE_COUNT) {
             revivePanel.SetActive(true);
             _reviveTime = GlobalConfig.REVIVE_WAIT_TIME;

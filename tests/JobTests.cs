@@ -1,4 +1,6 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class JobTests
@@ -34,5 +36,150 @@ public class JobTests
         Assert.Contains("QuestTip: Ride 1 km within 60 seconds", output);
         Assert.Contains("RemainTime: 00:5", output);
         Assert.True(BikeControlEx.instance.posZ > 10);
+    }
+
+    [Fact]
+    public void LevelSelectLoadsUnlockedAndSpecialLevels()
+    {
+        Player.Start();
+        string screen = Player.Do("tap Canvas/StartLabel; wait 0.1; screen");
+        Assert.Contains("Level1: [Level1] green", screen);
+        Assert.Contains("Level10/Text_Name: 10", screen);
+        Assert.Contains("Level2/Icon_Lock/Text: LOCKED", screen);
+        Assert.DoesNotContain("Level1/Icon_Lock", screen);
+        Player.Do("tap Canvas/MainPanel/LevelGroup/Level2; wait 0.5");
+        Assert.Equal("Entry", SceneManager.GetActiveScene().name);
+
+        ((QiXunAd)AdManager.instance.curAd).videoAvailable = false;
+        screen = Player.Do("tap Canvas/MainPanel/Special1001; wait 0.1; screen; tap Global/Window/Common/Cancel");
+        Assert.Contains("Common/Text: " + Language.instance.GetText(57), screen);
+        ((QiXunAd)AdManager.instance.curAd).videoAvailable = true;
+        int gold = PlayerData.instance.gold;
+        screen = Player.Do("tap Canvas/MainPanel/Special1001; wait 0.1; screen; tap Global/Window/Common/OK; wait 0.5");
+        Assert.Contains("Common/Text: " + Language.instance.GetText(48), screen);
+        Assert.Equal(gold + 50, PlayerData.instance.gold);
+        Assert.Equal(1001, LevelManager.instance.curLevel.group);
+        Assert.Equal("Coast_Noon", SceneManager.GetActiveScene().name);
+        Assert.NotNull(BikeControlEx.instance);
+    }
+
+    [Fact]
+    public void SettingsSwitchSoundMusicAndControls()
+    {
+        string data = Player.Start();
+        Player.Do("tap Canvas/StartLabel; wait 0.1; tap Canvas/MainPanel/Settings; wait 0.1");
+        string screen = Player.Do("tap Global/Window/Setting/Main/Sound; tap Global/Window/Setting/Main/Music; screen");
+        Assert.Contains("SoundState: OFF", screen);
+        Assert.Contains("MusicState: OFF", screen);
+        Assert.False(MusicManager.instance.music.isPlaying);
+        Player.Do("tap Global/Window/Setting/Main/Operation; wait 0.1; tap Global/Window/Setting/Operation/Touch; tap Global/Window/Setting/Operation/OK; tap Global/Window/Setting/Close");
+        Player.Ride("Canvas/MainPanel/LevelGroup/Level1");
+        VehicleSpawner.instance.gameObject.SetActive(false);
+        Player.Do("tilt 1; press Canvas(Clone)/OperationControl/Gas; wait 1");
+        Assert.Equal(1.5f, BikeControlEx.instance.posX, 2);
+        Player.Do("press Canvas(Clone)/OperationControl/Left; wait 0.5; release Canvas(Clone)/OperationControl/Left");
+        Assert.True(BikeControlEx.instance.posX < 1.4f);
+
+        Player.Start(data);
+        screen = Player.Do("tap Canvas/StartLabel; wait 0.1; tap Canvas/MainPanel/Settings; wait 0.1; screen");
+        Assert.Contains("SoundState: OFF", screen);
+        Assert.Contains("MusicState: OFF", screen);
+        Player.Do("tap Global/Window/Setting/Close");
+        Player.Ride("Canvas/MainPanel/LevelGroup/Level1");
+        VehicleSpawner.instance.gameObject.SetActive(false);
+        Player.Do("press Canvas(Clone)/OperationControl/Gas; press Canvas(Clone)/OperationControl/Left; tilt 1; wait 0.5");
+        Assert.True(BikeControlEx.instance.posX > 1.6f);
+    }
+
+    [Fact]
+    public void DailyPrizeTakesTodaysGoldOnce()
+    {
+        Player.Start();
+        int gold = PlayerData.instance.gold;
+        string screen = Player.Do("tap Canvas/StartLabel; wait 0.1; tap Canvas/MainPanel/Daily; wait 0.1; tap Canvas/DailyPanel/Items/Day2/Take; screen");
+        Assert.Contains("Day1/Header: Day 1", screen);
+        Assert.DoesNotContain("Taken", screen);
+        Assert.Equal(gold, PlayerData.instance.gold);
+        Player.Do("tap Canvas/DailyPanel/Items/Day1/Take; wait 0.1");
+        Assert.Equal(gold + DailyPrizeManager.instance.dailyPrizeList[0].gold, PlayerData.instance.gold);
+        Assert.False(GameObject.Find("Canvas/DailyPanel").activeSelf);
+        screen = Player.Do("tap Canvas/MainPanel/Daily; wait 0.1; screen");
+        Assert.Contains("Day1/Taken: TAKEN", screen);
+        Assert.False(GameObject.Find("Canvas/DailyPanel/Items/Day2/Take").GetComponent<Button>().interactable);
+    }
+
+    [Fact]
+    public void AdsPayVideosAndTheExitWindowQuits()
+    {
+        Player.Start();
+        int gold = PlayerData.instance.gold;
+        string screen = Player.Do("tap Canvas/StartLabel; wait 0.1; tap Canvas/MainPanel/FreeGold; wait 0.1; screen; tap Global/Window/FreeGolds/OK");
+        Assert.Contains("FreeGolds/Text: " + Language.instance.GetText(59), screen);
+        Assert.Equal(gold + 50, PlayerData.instance.gold);
+        ((QiXunAd)AdManager.instance.curAd).videoAvailable = false;
+        Player.Do("wait 3.5");
+        Assert.False(GameObject.Find("Canvas/MainPanel/FreeGold").GetComponent<Button>().interactable);
+        screen = Player.Do("key Escape; wait 0.1; screen");
+        Assert.Contains("Exit/Text: " + Language.instance.GetText(58), screen);
+        Assert.False(Engine.quit);
+        Assert.Contains("interstitial main 1", Player.Do("tap Global/Window/Exit/OK"));
+        Assert.True(Engine.quit);
+    }
+
+    [Fact]
+    public void ProgressIsKeptAcrossARestart()
+    {
+        string data = Player.Start();
+        Player.Do("key A; wait 0.1; tap Canvas/StartLabel; wait 0.1; tap Canvas/MainPanel/Garage; wait 0.5; key A; wait 0.1; tap Canvas/Next; tap Canvas/Buy; tap Canvas/Use; tap Canvas/Back; wait 0.5");
+        Player.Start(data);
+        string screen = Player.Do("tap Canvas/StartLabel; wait 0.1; screen");
+        Assert.DoesNotContain("Level2/Icon_Lock", screen);
+        Assert.Contains("Canvas/MainPanel/Garage: [Vehicle1]", screen);
+        Assert.NotNull(PlayerData.instance.GetBoughtVehicle(2));
+        Assert.Equal(1010 - VehicleManager.instance.GetVehicleInfo(2).price, PlayerData.instance.gold);
+    }
+
+    [Fact]
+    public void DeveloperKeysUnlockAddGoldAndClearPrefs()
+    {
+        Player.Start();
+        Player.Do("key A; wait 0.1");
+        Assert.True(PlayerData.instance.IsUnlock(2));
+        Player.Do("tap Canvas/StartLabel; wait 0.1; tap Canvas/MainPanel/Garage; wait 0.5; key A; wait 0.1");
+        Assert.Equal(1010, PlayerData.instance.gold);
+        Player.Do("key D; wait 0.1");
+        Assert.False(PlayerPrefs.HasKey(PlayerData.GOLD_KEY));
+        Player.Do("tap Canvas/Back; wait 0.5; tap Canvas/MainPanel/Daily; wait 0.1");
+        PlayerData.instance.gold = 5;
+        Player.Do("key A; wait 0.1");
+        Assert.False(PlayerPrefs.HasKey(PlayerData.GOLD_KEY));
+    }
+
+    [Fact]
+    public void UIPiecesBlinkAnimateTintAndSound()
+    {
+        Player.Start();
+        Text label = GameObject.Find("Canvas/StartLabel/Label").GetComponent<Text>();
+        Material shine = GameObject.Find("Canvas/Shine").GetComponent<Image>().material;
+        Player.Do("wait 0.1");
+        Assert.False(label.enabled);
+        Player.Do("wait 1");
+        Assert.Equal(new Vector2(0, 0.25f), shine.GetTextureOffset("_MainTex"));
+        Assert.True(GameObject.Find("Canvas/TestMusic").GetComponent<AudioSource>().isPlaying);
+        AudioSource click = GameObject.Find("Canvas/ClickSound").GetComponent<AudioSource>();
+        Assert.False(click.isPlaying);
+        Player.Do("tap Canvas/StartLabel");
+        Assert.True(click.isPlaying);
+
+        var vh = new VertexHelper();
+        vh.AddUIVertexTriangleStream(new System.Collections.Generic.List<UIVertex> {
+            new UIVertex { position = new Vector3(0, 10, 0), color = Color.white },
+            new UIVertex { position = new Vector3(0, 0, 0), color = Color.white },
+            new UIVertex { position = new Vector3(0, 5, 0), color = Color.white } });
+        GameObject.Find("Canvas/Title").GetComponent<Gradient>().ModifyMesh(vh);
+        var verts = new System.Collections.Generic.List<UIVertex>();
+        vh.GetUIVertexStream(verts);
+        Assert.Equal(255, verts[0].color.r);
+        Assert.Equal(0, verts[1].color.r);
     }
 }
