@@ -182,4 +182,74 @@ public class JobTests
         Assert.Equal(255, verts[0].color.r);
         Assert.Equal(0, verts[1].color.r);
     }
+
+    [Fact]
+    public void RidingFollowsPedalsTiltAndTheVehicle()
+    {
+        Player.Start();
+        Player.Ride("Canvas/MainPanel/LevelGroup/Level1");
+        VehicleSpawner.instance.gameObject.SetActive(false);
+        BikeControlEx bike = BikeControlEx.instance;
+        Player.Do("press Canvas(Clone)/OperationControl/Gas; wait 14");
+        Assert.Equal(PlayerData.instance.curVehicle.attr[0] / 3f, bike.moveSpeed, 3);
+        Assert.True(Camera.main.fieldOfView > 69);
+        Assert.InRange(Camera.main.transform.position.z - bike.posZ, -5f, 5f);
+        Assert.True(SoundManger.instance.highEngine.volume > 0.9f);
+        Player.Do("release Canvas(Clone)/OperationControl/Gas; press Canvas(Clone)/OperationControl/Brake; wait 4; tilt -1; wait 2");
+        Assert.InRange(bike.posX, GlobalConfig.LEFT_BORDER_TERRAIN - 1.5f, GlobalConfig.LEFT_BORDER_TERRAIN);
+        Assert.False(bike.crash);
+        Assert.False(SoundManger.instance.countDownSound.isPlaying);
+        LevelManager.instance.time = 10.5f;
+        Player.Do("wait 0.6");
+        Assert.True(SoundManger.instance.countDownSound.isPlaying);
+    }
+
+    [Fact]
+    public void TheWorldStreamsAlongTheRoad()
+    {
+        Player.Start();
+        Player.Ride("Canvas/MainPanel/LevelGroup/Level1");
+        VehicleSpawner.instance.gameObject.SetActive(false);
+        Player.Do("press Canvas(Clone)/OperationControl/Gas; wait 23");
+        float z = BikeControlEx.instance.posZ;
+        Assert.True(z > 750);
+        Transform road = GameObject.Find("RoadSpawner").transform;
+        int pieces = 0;
+        foreach (Transform t in road) {
+            if (t.name == "Ground" && t.gameObject.activeSelf) {
+                pieces++;
+                Assert.InRange(t.position.z, z - 40, z + 300);
+            }
+        }
+        Assert.Equal(RoadSpawner.ROAD_NODE_COUNT, pieces);
+        Assert.NotNull(road.Find("Flag(Clone)"));
+        Assert.Equal(995, road.Find("Flag(Clone)").position.z);
+        Transform bridges = GameObject.Find("RepeatSpawner").transform;
+        Assert.True(bridges.childCount > 0);
+        foreach (Transform t in GameObject.Find("TerrainSpawner").transform) {
+            Assert.True(t.position.z + 486 + 5 >= z);
+            Assert.True(t.Find("Trees").childCount > 0);
+        }
+    }
+
+    [Fact]
+    public void GarageBuysChoosesAndUpgrades()
+    {
+        Player.Start();
+        string screen = Player.Do("tap Canvas/StartLabel; wait 0.1; tap Canvas/MainPanel/Garage; wait 0.5; screen");
+        Assert.Contains("Canvas/InUse: In use", screen);
+        Assert.Contains("Attr0/Value: <color=#FEB201FF>150</color>/240", screen);
+        screen = Player.Do("tap Canvas/Attr0/LevelUp; key A; wait 0.1; tap Canvas/Attr0/LevelUp; wait 0.1; screen");
+        Assert.Contains("Attr0/Value: <color=#FEB201FF>160</color>/240", screen);
+        Assert.Equal(910, PlayerData.instance.gold);
+        Assert.Equal(160, (int)PlayerData.instance.GetBoughtVehicle(1).attr[0]);
+        screen = Player.Do("tap Canvas/Next; wait 0.1; tap Canvas/Use; tap Canvas/Buy; tap Canvas/Buy; tap Canvas/Use; wait 0.1; screen");
+        Assert.Equal(910 - VehicleManager.instance.GetVehicleInfo(2).price, PlayerData.instance.gold);
+        Assert.Contains("Canvas/InUse: In use", screen);
+        screen = Player.Do("tap Canvas/Back; wait 0.5; screen");
+        Assert.Contains("Canvas/MainPanel/Garage: [Vehicle1]", screen);
+        Player.Do("tap Canvas/MainPanel/LevelGroup/Level1; wait 0.5");
+        Assert.Equal("motor2(Clone)", BikeControlEx.instance.name);
+        Assert.Equal(VehicleManager.instance.GetVehicleInfo(2).GetAttr(0, 1) / 3f, BikeControlEx.instance.maxSpeed, 3);
+    }
 }
