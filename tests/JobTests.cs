@@ -252,4 +252,19 @@ public class JobTests
         Assert.Equal("motor2(Clone)", BikeControlEx.instance.name);
         Assert.Equal(VehicleManager.instance.GetVehicleInfo(2).GetAttr(0, 1) / 3f, BikeControlEx.instance.maxSpeed, 3);
     }
+
+    [Fact]
+    public void GarageUpgradesStopAtTheTopLevel()
+    {
+        Player.Start();
+        PlayerData.instance.gold = 100000;
+        string screen = Player.Do("tap Canvas/StartLabel; wait 0.1; tap Canvas/MainPanel/Garage; wait 0.5; " + string.Join("; ", System.Linq.Enumerable.Repeat("tap Canvas/Attr1/LevelUp", 9)) + "; wait 0.1; screen");
+        int top = VehicleManager.instance.GetVehicleInfo(1).topAttr[1];
+        Assert.Contains("Attr1/Value: <color=#FEB201FF>" + top + "</color>/" + top, screen);
+        Assert.Contains("Canvas/Attr1/Max: MAX", screen);
+        int gold = PlayerData.instance.gold;
+        Player.Do("tap Canvas/Attr1/LevelUp");
+        Assert.Equal(gold, PlayerData.instance.gold);
+        Assert.Equal(10, (int)PlayerData.instance.curVehicle.attrLevel[1]);
+    }
 }
