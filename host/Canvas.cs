@@ -52,11 +52,11 @@ static partial class Scenes
 
         hud.failPanel = Go("Fail", h);
         Txt("Title", hud.failPanel.transform, "FAILED");
-        Labeled("Retry", hud.failPanel.transform, hud.OnRetry);
+        UISettlement settlement = setGo.AddComponent<UISettlement>();
+        Labeled("Retry", hud.failPanel.transform, settlement.OnRetry);
         Labeled("Home", hud.failPanel.transform, UISettlement.GoHome);
         hud.failPanel.SetActive(false);
 
-        UISettlement settlement = setGo.AddComponent<UISettlement>();
         Txt("Title", setGo.transform, "RESULT");
         settlement.txtPrize = Txt("Prize", setGo.transform);
         settlement.txtDistance = Txt("Distance", setGo.transform);

@@ -99,13 +99,6 @@ static partial class Scenes
         }
     }
 
-    static T With<T>(GameObject go, Vector3 size) where T : Component
-    {
-        go.AddComponent<Collider>().size = size;
-        go.AddComponent<MeshRenderer>();
-        return go.AddComponent<T>();
-    }
-
     static Dictionary<string, Transform> _world = new Dictionary<string, Transform>();
 
     static SpawnPool Pool(GameObject go, params string[] names)

@@ -234,9 +234,4 @@ public class HUD : MonoBehaviour
         }
         settlement.Show(true, (int)(km * GlobalConfig.KM_TO_GOLD), km);
     }
-
-    public void OnRetry()
-    {
-        LevelManager.instance.ResetLevel();
-    }
 }

@@ -24,7 +24,7 @@ public class JobTests
     [Fact]
     public void LevelStartCountsDownThenRuns()
     {
-        Player.Start();
+        string data = Player.Start();
         string output = Player.Do("tap Canvas/StartLabel; wait 0.1; tap Canvas/MainPanel/LevelGroup/Level1; wait 0.5; screen");
         Assert.Contains("Global/Window/NewBie_UI/Text", output);
         output = Player.Do("tap Global/Window/NewBie_UI/Close; wait 0.1; screen; wait 1; screen; wait 1; screen; wait 1; screen");
@@ -36,6 +36,13 @@ public class JobTests
         Assert.Contains("QuestTip: Ride 1 km within 60 seconds", output);
         Assert.Contains("RemainTime: 00:5", output);
         Assert.True(BikeControlEx.instance.posZ > 10);
+        Assert.NotNull(VehicleSpawner.instance);
+
+        Player.Start(data);
+        output = Player.Do("tap Canvas/StartLabel; wait 0.1; tap Canvas/MainPanel/LevelGroup/Level1; wait 0.5; screen");
+        Assert.Contains("Ad: interstitial main " + AdManager.INTERSECT_CUSTOM_STARTLEVEL, output);
+        Assert.DoesNotContain("NewBie_UI", output);
+        Assert.Contains("CountDown: [CountDown3]", output);
     }
 
     [Fact]
