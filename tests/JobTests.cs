@@ -202,9 +202,8 @@ public class JobTests
         Assert.True(Camera.main.fieldOfView > 69);
         Assert.InRange(Camera.main.transform.position.z - bike.posZ, -5f, 5f);
         Assert.True(SoundManger.instance.highEngine.volume > 0.9f);
-        Player.Do("release Canvas(Clone)/OperationControl/Gas; press Canvas(Clone)/OperationControl/Brake; wait 4; tilt -1; wait 2");
-        Assert.InRange(bike.posX, GlobalConfig.LEFT_BORDER_TERRAIN - 1.5f, GlobalConfig.LEFT_BORDER_TERRAIN);
-        Assert.False(bike.crash);
+        Player.Do("release Canvas(Clone)/OperationControl/Gas; press Canvas(Clone)/OperationControl/Brake; wait 4");
+        Assert.Equal(5, bike.moveSpeed);
         Assert.False(SoundManger.instance.countDownSound.isPlaying);
         LevelManager.instance.time = 10.5f;
         Player.Do("wait 0.6");
