@@ -114,7 +114,8 @@ static class Program
     }
 
     /// <summary>
-    /// The renderer's stand-in: the active texts, then the vehicles and coins ahead of the main camera.
+    /// The renderer's stand-in: the active texts, buttons and toggles, the bike, then the scenery, vehicles and coins
+    /// ahead of the main camera.
     /// </summary>
     static void Screen()
     {
@@ -129,9 +130,32 @@ static class Program
                 Console.WriteLine(PathOf(img.transform) + ": [" + img.sprite.name + "]" + (img.color == Color.green ? " green" : img.color != Color.white ? " " + img.color : ""));
             }
         }
+        foreach (Button b in UnityEngine.Object.FindObjectsOfType<Button>()) {
+            Console.WriteLine("button " + PathOf(b.transform) + (b.interactable ? "" : " (off)"));
+        }
+        foreach (Toggle t in UnityEngine.Object.FindObjectsOfType<Toggle>()) {
+            Console.WriteLine("toggle " + PathOf(t.transform) + (t.isOn ? " on" : " off"));
+        }
+        BikeControlEx bike = BikeControlEx.instance;
+        if (bike != null) {
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "bike x={0:0.0} speed={1:0}km/h", bike.posX, bike.speedKmh));
+        }
         Camera cam = Camera.main;
         if (cam == null) {
             return;
+        }
+        var scenery = new SortedDictionary<string, (int, float)>();
+        foreach (MeshRenderer r in UnityEngine.Object.FindObjectsOfType<MeshRenderer>()) {
+            float dz = r.transform.position.z - cam.transform.position.z;
+            if (!r.enabled || bike != null && r.transform.root == bike.transform.root || dz <= 0 || dz > GlobalConfig.VIEW_RANGE) {
+                continue;
+            }
+            string kind = r.name.Replace("(Clone)", "").TrimEnd("0123456789".ToCharArray());
+            var (count, nearest) = scenery.TryGetValue(kind, out var seen) ? seen : (0, float.MaxValue);
+            scenery[kind] = (count + 1, Math.Min(nearest, dz));
+        }
+        foreach (var pair in scenery) {
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "scenery {0}: {1}, nearest {2:0.0} m", pair.Key, pair.Value.Item1, pair.Value.Item2));
         }
         var ahead = new List<(float, string)>();
         foreach (VehicleObject v in UnityEngine.Object.FindObjectsOfType<VehicleObject>()) {
