@@ -35,6 +35,8 @@ static class Player
         GameStateManager.controllerType = ControllerType.GSensor;
         UISelectGarage.showStartInterstitial = false;
         Input.acceleration = Vector3.zero;
+        // The same traffic and prizes on every run, so a test can't pass or fail by chance.
+        UnityEngine.Random.InitState(1);
         _out = new StringWriter();
         Console.SetOut(_out);
         data = data ?? NewData();
