@@ -254,9 +254,9 @@ public class BikeControlEx : MonoBehaviour
 		motorRotation = Mathf.LerpAngle(motorRotation, steer2 * maxTurn * 1.0f, Time.deltaTime * 5.0f); 
 
         // While recovering, lateral drift cannot push back into the hit vehicle. After a Back hit
-        // drift is held at zero or toward -x; after a Right hit, at zero or toward +x.
+        // or Left hit drift is held at zero or toward -x; after a Right hit, at zero or toward +x.
         if (_hasHitVehicle) {
-            if (_vehicleHitLocation == HitLocation.Back) {
+            if (_vehicleHitLocation == HitLocation.Back || _vehicleHitLocation == HitLocation.Left) {
                 motorRotation = Mathf.Max(0.0f, motorRotation);
             } else if (_vehicleHitLocation == HitLocation.Right) {
                 motorRotation = Mathf.Min(0.0f, motorRotation);

@@ -58,6 +58,10 @@ public class LevelNode : MonoBehaviour {
 
     private void OnEnterLevel() {
         GameObject.Find("Canvas/MainPanel").GetComponent<AudioSource>().Play();
+        // A node left unset has no level to load.
+        if (_levelInfo == null) {
+            return;
+        }
         // Group 1001 needs a video. The level loads from the video callback whatever code it
         // returns; without a video, message 57 shows instead.
         if (specailLevelGroup == 1001) {

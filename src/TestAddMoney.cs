@@ -19,9 +19,9 @@ public class TestAddMoney : MonoBehaviour
             Vector3 w = Camera.main.ScreenToViewportPoint(v2);
             Debug.Log("worldPos:"+w);
         }
-        if (Input.GetKeyDown(KeyCode.D))
+        if (GlobalConfig.DEBUG && Input.GetKeyDown(KeyCode.D))
         {
-            // D clears all saved PlayerPrefs.
+            // In debug builds only, D clears all saved PlayerPrefs.
             PlayerPrefs.DeleteAll();
         }
 	}

@@ -29,7 +29,7 @@ public class UIDailyPanel : MonoBehaviour
     //调试专用，按 A 键清除所有 PlayerPrefs 记录
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.A))
+        if (GlobalConfig.DEBUG && Input.GetKeyDown(KeyCode.A))
             PlayerPrefs.DeleteAll();
     }
 

@@ -23,15 +23,14 @@ public class UISetting : MonoBehaviour {
         txtSound.text = GameStateManager.enableSound ? "ON" : "OFF";
         txtMusic.text = GameStateManager.enableMusic ? "ON" : "OFF";
 
-        // Select only gives the toggle focus, not the on state; the stored type is then rederived
-        // from touch.isOn.
+        // The saved type turns its toggle on, so the type rederived from touch.isOn below keeps it.
         if (GameStateManager.controllerType == ControllerType.BUTTONS)
         {
-            touch.Select();            
+            touch.isOn = true;            
         }
         else
         {
-            gravity.Select();
+            gravity.isOn = true;
         }
         // Called with true only to refresh the preview; the argument is just logged and the type
         // comes from touch.isOn.

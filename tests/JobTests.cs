@@ -96,6 +96,13 @@ public class JobTests
         VehicleSpawner.instance.gameObject.SetActive(false);
         Player.Do("press Canvas(Clone)/OperationControl/Gas; press Canvas(Clone)/OperationControl/Left; tilt 1; wait 0.5");
         Assert.True(BikeControlEx.instance.posX > 1.6f);
+
+        // Opening the settings shows the control type already set, and keeps it.
+        Player.Start();
+        GameStateManager.controllerType = ControllerType.BUTTONS;
+        screen = Player.Do("tap Canvas/StartLabel; wait 0.1; tap Canvas/MainPanel/Settings; wait 0.1; tap Global/Window/Setting/Main/Operation; wait 0.1; screen");
+        Assert.Contains("toggle Global/Window/Setting/Operation/Touch on", screen);
+        Assert.Equal(ControllerType.BUTTONS, GameStateManager.controllerType);
     }
 
     [Fact]
@@ -147,19 +154,18 @@ public class JobTests
     }
 
     [Fact]
-    public void DeveloperKeysUnlockAddGoldAndClearPrefs()
+    public void DeveloperKeysUnlockAndAddGoldButClearNoPrefs()
     {
         Player.Start();
         Player.Do("key A; wait 0.1");
         Assert.True(PlayerData.instance.IsUnlock(2));
         Player.Do("tap Canvas/StartLabel; wait 0.1; tap Canvas/MainPanel/Garage; wait 0.5; key A; wait 0.1");
         Assert.Equal(1010, PlayerData.instance.gold);
+        // Clearing all prefs is for debug builds only.
         Player.Do("key D; wait 0.1");
-        Assert.False(PlayerPrefs.HasKey(PlayerData.GOLD_KEY));
-        Player.Do("tap Canvas/Back; wait 0.5; tap Canvas/MainPanel/Daily; wait 0.1");
-        PlayerData.instance.gold = 5;
-        Player.Do("key A; wait 0.1");
-        Assert.False(PlayerPrefs.HasKey(PlayerData.GOLD_KEY));
+        Assert.True(PlayerPrefs.HasKey(PlayerData.GOLD_KEY));
+        Player.Do("tap Canvas/Back; wait 0.5; tap Canvas/MainPanel/Daily; wait 0.1; key A; wait 0.1");
+        Assert.True(PlayerPrefs.HasKey(PlayerData.GOLD_KEY));
     }
 
     [Fact]

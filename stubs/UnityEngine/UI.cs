@@ -100,11 +100,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
-
-        /// <summary>
-        /// Only gives focus.
-        /// </summary>
-        public virtual void Select() { }
     }
 
     public class Button : Selectable
