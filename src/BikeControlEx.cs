@@ -115,7 +115,7 @@ public class BikeControlEx : MonoBehaviour
 		_curVehicleInfo = PlayerData.instance.curVehicle;
 		// attr[0] is truncated to int and then divided by 3. For example, 240.7 becomes 240 / 3 =
 		// 80 units/s, which speedKmh reports as 240.
-		maxSpeed = (int)_curVehicleInfo.attr[0] / 3.0f;
+		maxSpeed = (int)_curVehicleInfo.attr[0] / GlobalConfig.MS_TO_KMH_FACTOR;
 
 		_allRenderers = _trans.GetComponentsInChildren<Renderer>();
 
@@ -273,7 +273,7 @@ public class BikeControlEx : MonoBehaviour
 
 	public float speedKmh
 	{
-		get { return moveSpeed * 3.0f; }
+		get { return moveSpeed * GlobalConfig.MS_TO_KMH_FACTOR; }
 	}
 
 	public Vector3 position

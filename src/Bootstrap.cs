@@ -12,7 +12,7 @@ public class Bootstrap : MonoBehaviour
         // instance already exists.
         if (LevelManager.instance == null)
         {
-            Umeng.Analytics.StartWithAppKeyAndChannelId("YOUR_UMENG_APP_KEY", "Google Play");
+            Umeng.Analytics.StartWithAppKeyAndChannelId(GlobalConfig.UMENG_APP_KEY, "Google Play");
             Screen.sleepTimeout = SleepTimeout.NeverSleep;
             Transform trans = Instantiate(globalTrans);
             trans.name = "Global";

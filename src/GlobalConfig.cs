@@ -7,7 +7,7 @@ public class GlobalConfig
 	public const float OVERTAKE_HOR_DIST = 1.5f;
 
 	/// <summary>
-	/// This must stay equal to the factor of 3 in BikeControlEx.speedKmh.
+	/// Turns the bike's moveSpeed into km/h (BikeControlEx.speedKmh) and a top speed in km/h back.
 	/// </summary>
 	public const float MS_TO_KMH_FACTOR = 3.0f; 
 

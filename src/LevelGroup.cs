@@ -14,7 +14,7 @@ public class LevelGroup : MonoBehaviour
             GetComponentsInChildren<LevelNode>(true);
 
         // Groups hold ten levels: group 2 starts at 20, so its nodes get levels 21, 22 and so on.
-        int level = groupIndex * 10;
+        int level = groupIndex * GlobalConfig.MAX_LEVEL_COUNT_PET_PAGE;
 
         List<LevelInfo> infos =
             LevelManager.instance.GetGroupLevels(level);

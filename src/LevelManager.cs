@@ -264,7 +264,7 @@ public class LevelManager : MonoBehaviour {
         string info = string.Empty;
         UIManager.instance.hud.txtQuestTip.text = Language.instance.GetText(41);
 
-        if (BikeControlEx.instance.speedKmh >= 90) {
+        if (BikeControlEx.instance.speedKmh >= GlobalConfig.SHOW_WIND_SPEED_KMH) {
             UIManager.instance.hud.ShowWind(true);
         } else {
             UIManager.instance.hud.ShowWind(false);
@@ -386,7 +386,7 @@ public class LevelManager : MonoBehaviour {
         List<LevelInfo> levelList = new List<LevelInfo>();
         // Returns the first level of each group from groupIndex+1 to groupIndex+10 and skips
         // missing groups. For example, groupIndex 10 gives groups 11 to 20.
-        for (int i = groupIndex, imax = groupIndex + 10; i < imax; i++) {
+        for (int i = groupIndex, imax = groupIndex + GlobalConfig.MAX_LEVEL_COUNT_PET_PAGE; i < imax; i++) {
             LevelInfo level = GetLevelFromGroup(i + 1);
             if (level != null) {
                 levelList.Add(level);

@@ -7,7 +7,7 @@ public class ObjectSpawner : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         // Range's upper bound is exclusive, so prob is a chance out of 10000: 3000 gives 30%.
-        if (prob > Random.Range(0, 10000)) {
+        if (prob > Random.Range(0, GlobalConfig.MAX_PROB_VALUE)) {
             gameObject.SetActive(true);
         } else {
             gameObject.SetActive(false);

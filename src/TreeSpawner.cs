@@ -65,10 +65,10 @@ public class TreeSpawner : MonoBehaviour {
 
         if (housePrefab!=null) {
             // The roll is 0..9999 and uses <=, so houseProb 100 gives a 101 in 10000 chance.
-            if (Random.Range (0, 10000) <=houseProb) {
+            if (Random.Range (0, GlobalConfig.MAX_PROB_VALUE) <=houseProb) {
                 Spawn(true,housePrefab,0f);
             }
-            if (Random.Range (0, 10000) <=houseProb) {
+            if (Random.Range (0, GlobalConfig.MAX_PROB_VALUE) <=houseProb) {
                 Spawn(false,housePrefab,0f);
             }
         }
