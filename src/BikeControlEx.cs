@@ -251,7 +251,7 @@ public class BikeControlEx : MonoBehaviour
 		// When the body z angle is between 90° and 270°, the 180° term compensates for it.
 		flipRotate = (transform.eulerAngles.z > 90.0f && transform.eulerAngles.z < 270.0f) ? 180.0f : 0.0f;
 		
-		motorRotation = Mathf.LerpAngle(motorRotation, steer2 * maxTurn * 1.0f, Time.deltaTime * 5.0f); 
+		motorRotation = Mathf.LerpAngle(motorRotation, steer2 * maxTurn, Time.deltaTime * 5.0f); 
 
         // While recovering, lateral drift cannot push back into the hit vehicle. After a Back hit
         // or Left hit drift is held at zero or toward -x; after a Right hit, at zero or toward +x.
@@ -267,8 +267,6 @@ public class BikeControlEx : MonoBehaviour
 		bikeSteer.localRotation = _steerRotation * Quaternion.Euler(0.0f, -motorRotation, 0.0f);
 		
 		mainBody.localRotation = zRotate;
-
-        float head = transform.localEulerAngles.z;
 	}
 
 	public float speedKmh
@@ -285,11 +283,7 @@ public class BikeControlEx : MonoBehaviour
 	{
 		Vector3 forward = hitTrans.TransformDirection(Vector3.forward);
 
-		Vector3 dir = forward;
-
-		dir = forward;
-
-		Debug.DrawRay(hitTrans.position, dir, Color.red);
+		Debug.DrawRay(hitTrans.position, forward, Color.red);
 	}
 
     /// <summary>

@@ -100,9 +100,8 @@ public class CameraControl : MonoBehaviour
         _headTrans.rotation = _trans.rotation;
         
         float horizontalSpeed = Mathf.Clamp(bike.speedKmh * 200.0f, 100.0f, 200.0f);
-		float bikeFlyPitch = pitch;
-        Vector3 vec = new Vector3(bikeFlyPitch * 0.2f, 0.8f, 1.0f);
+        Vector3 vec = new Vector3(pitch * 0.2f, 0.8f, 1.0f);
 
-        _headObj.GetComponent<Rigidbody>().AddForceAtPosition(vec.normalized * horizontalSpeed, cameraVec - new Vector3(-bikeFlyPitch, 0.5f, 2.0f) - Random.insideUnitSphere * 0.5f);
+        _headObj.GetComponent<Rigidbody>().AddForceAtPosition(vec.normalized * horizontalSpeed, cameraVec - new Vector3(-pitch, 0.5f, 2.0f) - Random.insideUnitSphere * 0.5f);
 	}
 }

@@ -107,8 +107,6 @@ public class CameraShaker : MonoBehaviour
 		
 		NormalizeQuaternion( ref shakeRotation );
 		
-		Matrix4x4 mtx = Matrix4x4.TRS( -shakePosition, shakeRotation, new Vector3( 1, 1, -1 ) );
-		
 		// This is a local-space translation that accumulates unless the position is set elsewhere
 		// each frame.
 		camTrans.Translate (-shakePosition);

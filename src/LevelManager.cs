@@ -48,8 +48,7 @@ public class LevelManager : MonoBehaviour {
         if (_instance == null) {
             _instance = this;
             _levelInfos = Utils.LoadXML<LevelInfo>("Cfg/CommonLevel");
-            var _spcLevels = Utils.LoadXML<LevelInfo>("Cfg/SpecailLevel");
-            _levelInfos.AddRange(_spcLevels);
+            _levelInfos.AddRange(Utils.LoadXML<LevelInfo>("Cfg/SpecailLevel"));
             SceneManager.sceneLoaded += SceneManager_sceneLoaded;
         }
     }
@@ -161,8 +160,7 @@ public class LevelManager : MonoBehaviour {
         }
         if (_countDownTime < 0) {
             Umeng.GA.StartLevel(curLevel.group + string.Empty);
-            GameObject hud_go = UIManager.instance.hud.gameObject;
-            hud_go.SetActive(true);
+            UIManager.instance.hud.gameObject.SetActive(true);
             GameStateManager.state = GameState.Running;
 
             //正式开始游戏		
@@ -341,7 +339,7 @@ public class LevelManager : MonoBehaviour {
             case LevelType.Overtake:
                 info = string.Format(Language.instance.GetText(46), curLevel.passTime, curLevel.param1);
                 UIManager.instance.hud.txtQuestTip.text = info;
-                UIManager.instance.hud.UpdateCursor((float)curDis / (float)_curLevel.distance);
+                UIManager.instance.hud.UpdateCursor(curDis / _curLevel.distance);
                 UIManager.instance.hud.ShowExtraInfo(true, "EXCEED:", (_curLevel.param1 - _overTake).ToString());
                 // Only the overtake count decides passing; distance moves just the cursor.
                 if (_time <= 0) {

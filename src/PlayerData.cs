@@ -272,7 +272,7 @@ public class PlayerData {
     {
         get
         {
-            return PlayerPrefs.HasKey(COMBO_WIN_COUNT_KEY) ? PlayerPrefs.GetInt(COMBO_WIN_COUNT_KEY) : 0; ;
+            return PlayerPrefs.HasKey(COMBO_WIN_COUNT_KEY) ? PlayerPrefs.GetInt(COMBO_WIN_COUNT_KEY) : 0;
         }
         set
         {

@@ -72,7 +72,7 @@ public class RoadSpawner : MonoBehaviour {
                 // stands 5 short of that distance at height 6.
                 if ((_playerTrans.position.z + 250.0f) > subDistance)
                 {
-                    Transform flagTrans = Instantiate(destinationFlag) as Transform;
+                    Transform flagTrans = Instantiate(destinationFlag);
                     flagTrans.parent = transform;
                     flagTrans.localPosition = new Vector3(0, 6, (subDistance - 5.0f));
                     flagTrans.localRotation = Quaternion.Euler(new Vector3(0, 90, 0));

@@ -81,19 +81,19 @@ public class SoundManger : MonoBehaviour {
     public void PlayCrashSound()
     {
         if(GameStateManager.enableSound)
-        ((AudioSource)crashSound.GetComponent<AudioSource>()).Play();
+        crashSound.GetComponent<AudioSource>().Play();
     }
 
     public void PlayEatCoinSound()
     {
         if(GameStateManager.enableSound)
-        ((AudioSource)coinSound.GetComponent<AudioSource>()).Play();
+        coinSound.GetComponent<AudioSource>().Play();
     }
 
     public void PlayStartSound()
     {
         if(GameStateManager.enableSound)
-        ((AudioSource)startSound.GetComponent<AudioSource>()).Play();
+        startSound.GetComponent<AudioSource>().Play();
     }
 
     public void PlayCountDownSound(bool bPlay)

@@ -88,7 +88,7 @@ public class TreeSpawner : MonoBehaviour {
         // Returns null once that side has no slots left.
         if ((isRight ? _rightPositionTable.Count : _leftPositionTable.Count) == 0)
             return null;
-        Transform trans = Instantiate(prefab) as Transform;
+        Transform trans = Instantiate(prefab);
         trans.parent = transform;
         int randomIndex = Random.Range(0, isRight ? _rightPositionTable.Count : _leftPositionTable.Count);
         Vector3 finalPosition=isRight ? _rightPositionTable[randomIndex] : _leftPositionTable[randomIndex];
