@@ -54,27 +54,27 @@ public class CameraShaker : MonoBehaviour
 	private static float GetPixelWidth(Transform cachedTransform, Camera cachedCamera)
 	{
 		Vector3 position = cachedTransform.position;
-		Vector3 vector = cachedCamera.WorldToScreenPoint(position - cachedTransform.forward * 0.01f);
-		Vector3 position2 = vector;
-		if (vector.x > 0.0f)
+		Vector3 screenPoint = cachedCamera.WorldToScreenPoint(position - cachedTransform.forward * 0.01f);
+		Vector3 pixelPoint = screenPoint;
+		if (screenPoint.x > 0.0f)
 		{
-			position2 -= Vector3.right;
+			pixelPoint -= Vector3.right;
 		}
 		else
 		{
-			position2 += Vector3.right;
+			pixelPoint += Vector3.right;
 		}
-		if (vector.y > 0.0f)
+		if (screenPoint.y > 0.0f)
 		{
-			position2 -= Vector3.up;
+			pixelPoint -= Vector3.up;
 		}
 		else
 		{
-			position2 += Vector3.up;
+			pixelPoint += Vector3.up;
 		}
-		position2 = cachedCamera.ScreenToWorldPoint(position2);
-		Vector3 vector2 = cachedTransform.InverseTransformPoint(position) - cachedTransform.InverseTransformPoint(position2);
-		return 1.0f / vector2.magnitude;
+		pixelPoint = cachedCamera.ScreenToWorldPoint(pixelPoint);
+		Vector3 localOffset = cachedTransform.InverseTransformPoint(position) - cachedTransform.InverseTransformPoint(pixelPoint);
+		return 1.0f / localOffset.magnitude;
 	}
 	
 	void LateUpdate ()
