@@ -3,7 +3,7 @@ using UnityEngine;
 public class GameStateManager
 {
     /// <summary>
-    /// The game starts Finished, so the bike stays idle until StartBlink sets Running.
+    /// The game starts Finished, so the bike stays idle until the level's countdown sets Running.
     /// </summary>
     public static GameState state = GameState.Finished;
 

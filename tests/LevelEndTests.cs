@@ -3,7 +3,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Level goals, crash and revive, and what follows a level (jobs 4, 7, 8), plus CheckLevel's rules per level type.
+/// Level goals, crash and revive, and what follows a level, plus CheckLevel's rules per level type.
 /// </summary>
 public class LevelEndTests
 {
@@ -124,7 +124,7 @@ public class LevelEndTests
         Assert.True(MusicManager.instance.music.isPlaying);
     }
 
-    // CheckLevel's rules per level type, under the goals of job 4.
+    // CheckLevel's rules per level type.
 
     [Fact]
     public void LimitSpeedNeedsItsSecondsAboveTheSpeed()
